@@ -1,0 +1,9 @@
+namespace Delirium.Core.Battle.Channels.ChannelsImplementation
+{
+    /// <summary>
+    /// No members of its own; shown and hidden through ChannelViewBase.
+    /// </summary>
+    public class SixthChannelForPacmanView : ChannelViewBase
+    {
+    }
+}
