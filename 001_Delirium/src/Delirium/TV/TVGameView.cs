@@ -98,7 +98,7 @@ namespace Delirium.TV
             var phase=Session.Phase; if (phase!=_lastPhase){_phaseClock=0;_lastPhase=phase;}
             _phaseClock+=dt;
             if (Session.IsInteractive && !Session.IsComplete(Session.Channel)) Channels[Session.Channel].Tick(dt);
-            if (Session.Phase==TvPhase.Tuning) Session.Tune(Brightness.value,Contrast.value,dt);
+            if (Session.Phase==TvPhase.TuneAttack) Session.Tune(Brightness.value,Contrast.value,dt);
             _brightnessLabel.text=$"Яркость {Brightness.value*100:0}%"; _contrastLabel.text=$"Контраст {Contrast.value*100:0}%";
             // Rounds up, so 125.3 s shows 02:06 and 0.2 s shows 00:01.
             var seconds=Mathf.CeilToInt(Session.TimeLeft); _timer.text=$"{seconds/60:00}:{seconds%60:00}";
@@ -130,17 +130,17 @@ namespace Delirium.TV
                 _screen.anchoredPosition=new Vector2(560+(Reduced?0:Mathf.Sin(Time.unscaledTime*35)*(_noticeLeft>0?1.5f:0)),-270);
                 return;
             }
-            if (Session.Phase==TvPhase.Attack || Session.Phase==TvPhase.Tuning)
+            if (Session.Phase==TvPhase.ClickAttack || Session.Phase==TvPhase.TuneAttack)
             {
                 // Cycles three consecutive assets at 4 frames per second. At _phaseClock 0.6,
                 // (int)2.4 % 3 = 2 gives "0324".
                 _monster.texture=_assets.Get((322+((int)(_phaseClock*4)%3)).ToString("0000")); _monster.rectTransform.anchoredPosition=new Vector2(230,-150);
-                if(Session.Phase==TvPhase.Attack)
+                if(Session.Phase==TvPhase.ClickAttack)
                     _attackLabel.text=$"СИГНАЛ ПРОПАДАЕТ\nКликай по экрану: {Session.Clicks} / {Session.Rules.ClickTarget}\n{Session.AttackLeft:0.0} с";
                 else
                     _attackLabel.text=$"ВОССТАНОВИ ИЗОБРАЖЕНИЕ\nЯркость около 70% • Контраст около 35%\nУдержи чёткий сигнал 1 с.   {Session.AttackLeft:0.0} с";
                 // Fades from 1 down to .15 as clicks reach the target.
-                if (Session.Phase==TvPhase.Attack)
+                if (Session.Phase==TvPhase.ClickAttack)
                     _monster.color=new Color(1,1,1,1-(float)Session.Clicks/Session.Rules.ClickTarget*.85f);
                 else
                 {
@@ -151,7 +151,7 @@ namespace Delirium.TV
                     if(_noiseMaterial)_noiseMaterial.SetFloat("_NoiseIntensity",Mathf.Clamp01(diff));
                 }
             }
-            else if (Session.Phase==TvPhase.Defeat)
+            else if (Session.Phase==TvPhase.Dying)
             {
                 // Fades out over 2.5 s, then returns to the menu at 3 s.
                 _attackLabel.text=Session.DeathReason; _monster.color=new Color(1,1,1,Mathf.Clamp01(2.5f-_phaseClock)); if(_phaseClock>=3)ReturnToMenu();
@@ -178,16 +178,16 @@ namespace Delirium.TV
             // The reward string needs one character per channel index. It is set even when the
             // page is hidden.
             _channelLabel.text=$"КАНАЛ {Session.Channel+1} / 6"; _letters.text=Session.Letters; _rewardPage.SetActive(active&&Session.IsComplete(Session.Channel)); _reward.text="ICUDID"[Session.Channel].ToString();
-            _overlay.gameObject.SetActive(!active); _tunePanel.SetActive(Session.Phase==TvPhase.Tuning); _menu.gameObject.SetActive(Session.Phase==TvPhase.Credits);
-            var event_ = Session.Phase==TvPhase.Attack || Session.Phase==TvPhase.Tuning;
+            _overlay.gameObject.SetActive(!active); _tunePanel.SetActive(Session.Phase==TvPhase.TuneAttack); _menu.gameObject.SetActive(Session.Phase==TvPhase.Credits);
+            var event_ = Session.Phase==TvPhase.ClickAttack || Session.Phase==TvPhase.TuneAttack;
             // The white reset is overwritten each frame by Tick during attack, tuning and defeat.
-            _attackLabel.rectTransform.sizeDelta=new Vector2(730,event_?145:400); _monster.gameObject.SetActive(event_ || Session.Phase==TvPhase.Defeat); _monster.color=Color.white; _noise.gameObject.SetActive(event_ || Session.Phase==TvPhase.Blackout);
+            _attackLabel.rectTransform.sizeDelta=new Vector2(730,event_?145:400); _monster.gameObject.SetActive(event_ || Session.Phase==TvPhase.Dying); _monster.color=Color.white; _noise.gameObject.SetActive(event_ || Session.Phase==TvPhase.Intro);
             // Undoes what the last-10-seconds block in Tick changed.
             var background=_overlay.GetChild(0).GetComponent<Image>();
             background.raycastTarget=true; background.color=Color.black;
-            if(Session.Phase==TvPhase.Attack)_attackLabel.text=$"СИГНАЛ ПРОПАДАЕТ\nКликай по экрану: {Session.Clicks} / {Session.Rules.ClickTarget}\n{Session.AttackLeft:0.0} с";
-            if(Session.Phase==TvPhase.Tuning)_attackLabel.text=$"ВОССТАНОВИ ИЗОБРАЖЕНИЕ\nЯркость около 70% • Контраст около 35%\nУдержи чёткий сигнал 1 с.   {Session.AttackLeft:0.0} с";
-            if(Session.Phase==TvPhase.Blackout)_attackLabel.text="Свет во всей квартире погас.\nСломанный телевизор включился сам.\n\nШесть минут. Что случится потом?";
+            if(Session.Phase==TvPhase.ClickAttack)_attackLabel.text=$"СИГНАЛ ПРОПАДАЕТ\nКликай по экрану: {Session.Clicks} / {Session.Rules.ClickTarget}\n{Session.AttackLeft:0.0} с";
+            if(Session.Phase==TvPhase.TuneAttack)_attackLabel.text=$"ВОССТАНОВИ ИЗОБРАЖЕНИЕ\nЯркость около 70% • Контраст около 35%\nУдержи чёткий сигнал 1 с.   {Session.AttackLeft:0.0} с";
+            if(Session.Phase==TvPhase.Intro)_attackLabel.text="Свет во всей квартире погас.\nСломанный телевизор включился сам.\n\nШесть минут. Что случится потом?";
             if(Session.Phase==TvPhase.Credits) _attackLabel.text="TV.exe\n\nПередача окончена.\nАвторские материалы команды проекта.\nСписок участников ожидает заполнения.";
             if(Session.Phase == TvPhase.Victory){ _attackLabel.text="Свет вернулся."; _audio.Music("creditsMusic");}
         }

@@ -1,0 +1,24 @@
+// Stand-in for UniTask (Cysharp.Threading.Tasks): UniTaskCompletionSource<T>, a UniTask<T> completed by hand.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Cysharp.Threading.Tasks
+{
+    /// <summary>
+    /// The first TrySet* call wins and returns true; later calls return false.
+    /// </summary>
+    public class UniTaskCompletionSource<T>
+    {
+        private readonly TaskCompletionSource<T> _source = new TaskCompletionSource<T>();
+
+        public UniTask<T> Task => new UniTask<T>(_source.Task);
+
+        public bool TrySetResult(T result) => _source.TrySetResult(result);
+
+        public bool TrySetCanceled(CancellationToken cancellationToken = default) =>
+            _source.TrySetCanceled(cancellationToken);
+
+        public bool TrySetException(Exception exception) => _source.TrySetException(exception);
+    }
+}
