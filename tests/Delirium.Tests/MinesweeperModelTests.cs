@@ -51,9 +51,9 @@ namespace Delirium.Tests
             Assert.False(hit || last);
             Assert.Equal("oooo-|ooooo|ooooo|-oooo|-----", Shown(m));
             Assert.Equal(18, m.RevealedSafeCount);
-            m.RevealCell(0, 4, out _, out last);
+            m.RevealCell(0, 4, out _, out _);
+            m.RevealCell(1, 4, out _, out last);
             Assert.False(last);
-            m.RevealCell(1, 4, out _, out _);
             Assert.True(m.RevealCell(3, 4, out hit, out last));
             Assert.True(last);
             Assert.False(hit);

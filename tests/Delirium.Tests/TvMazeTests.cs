@@ -88,6 +88,9 @@ namespace Delirium.Tests
             m.Tick(.2f);
             Assert.True(m.Won);
             Assert.Equal(1, dots);
+            var grace = m.Grace;
+            m.Tick(1);
+            Assert.Equal(grace, m.Grace);
         }
 
         [Fact]

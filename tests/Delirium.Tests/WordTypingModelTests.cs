@@ -53,7 +53,12 @@ namespace Delirium.Tests
             m.OnAllWordsDone += () => log.Add("done");
             m.OnFinished += () => log.Add("finished");
             var results = new List<TypingSubmitResult>();
-            foreach (var w in m.Words) results.Add(m.TrySubmit(w.Text));
+            foreach (var w in m.Words)
+            {
+                m.Tick(.5f);
+                results.Add(m.TrySubmit(w.Text));
+                Assert.Equal(m.CurrentWord?.TimeLimit ?? .5f, m.CurrentTimeLeft);
+            }
             Assert.Equal(new[] { TypingSubmitResult.Accepted, TypingSubmitResult.Accepted, TypingSubmitResult.Accepted,
                 TypingSubmitResult.Accepted, TypingSubmitResult.Accepted, TypingSubmitResult.Completed }, results);
             Assert.True(m.IsFinished);

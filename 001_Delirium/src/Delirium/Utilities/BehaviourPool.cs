@@ -80,6 +80,7 @@ namespace Delirium.Utilities
         private T GetOrCreate(int index)
         {
             if (index < _items.Count) return _items[index];
+            if (index > _items.Count) GetOrCreate(index - 1);
             var item = Object.Instantiate(_prefab, _root);
             InitItem(item);
             _items.Add(item);
