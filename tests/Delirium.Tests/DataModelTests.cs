@@ -72,12 +72,12 @@ namespace Delirium.Tests
         public void Game_CreatesPlayer_FillingAMissingPlayerSection()
         {
             var data = new GameData();
-            var game = new Game(data, null);
+            var game = new Delirium.Models.Game(data, null);
             Assert.NotNull(game.Player);
             Assert.NotNull(data.Player);
             var kept = new PlayerData();
             data = new GameData { Player = kept };
-            new Game(data, null);
+            new Delirium.Models.Game(data, null);
             Assert.Same(kept, data.Player);
         }
 

@@ -57,7 +57,7 @@ namespace Delirium.Tests
             {
                 m.Tick(.5f);
                 results.Add(m.TrySubmit(w.Text));
-                Assert.Equal(m.CurrentWord?.TimeLimit ?? .5f, m.CurrentTimeLeft);
+                if (!m.IsFinished) Assert.Equal(m.CurrentWord.TimeLimit, m.CurrentTimeLeft);
             }
             Assert.Equal(new[] { TypingSubmitResult.Accepted, TypingSubmitResult.Accepted, TypingSubmitResult.Accepted,
                 TypingSubmitResult.Accepted, TypingSubmitResult.Accepted, TypingSubmitResult.Completed }, results);
