@@ -11,8 +11,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] private protected List<Delegate> Listeners = new();
-        public void RemoveAllListeners() => Listeners.Clear();
-        public int GetListenerCount() => Listeners.Count;
         /// <summary>Runs on a snapshot, so listeners added or removed during the call take effect next time.</summary>
         private protected void Raise(Action<Delegate> call) { foreach (var listener in Listeners.ToArray()) call(listener); }
     }

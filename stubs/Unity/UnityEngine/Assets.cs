@@ -25,11 +25,8 @@ namespace UnityEngine
         private readonly Dictionary<string, object> _properties = new();
         public Shader shader { get; set; }
         public Material(Shader shader) { this.shader = shader; name = shader ? shader.name : ""; }
-        public Material(Material source) { shader = source.shader; foreach (var p in source._properties) _properties[p.Key] = p.Value; }
         public void SetFloat(string name, float value) => _properties[name] = value;
-        public float GetFloat(string name) => _properties.TryGetValue(name, out var v) && v is float f ? f : 0;
         public void SetColor(string name, Color value) => _properties[name] = value;
-        public Color GetColor(string name) => _properties.TryGetValue(name, out var v) && v is Color c ? c : default;
     }
 
     [Serializable]
@@ -45,7 +42,6 @@ namespace UnityEngine
     {
         public Keyframe[] keys = Array.Empty<Keyframe>();
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? Array.Empty<Keyframe>(); }
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new(new Keyframe(t0, v0), new Keyframe(t1, v1));
         public float Evaluate(float time)
         {
             if (keys.Length == 0) return 0;

@@ -30,7 +30,6 @@ namespace UnityEngine
 
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj, float delay = 0) { if (obj) Scene.QueueDestroy(obj); }
-        public static void DestroyImmediate(Object obj) { if (obj) Scene.DestroyNow(obj); }
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Instantiate(original, parent);

@@ -26,7 +26,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform parent, bool worldPositionStays)
@@ -123,8 +122,6 @@ namespace UnityEngine
             localPoint = new Vector2(s.x != 0 ? d.x / s.x : 0, s.y != 0 ? d.y / s.y : 0);
             return true;
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => rect.WorldRect().Contains(screenPoint);
     }
 
     public class Camera : Behaviour { }
