@@ -48,6 +48,10 @@ namespace Delirium.Tests
             Assert.Equal("Prefab(Clone)", created.name);
             Assert.True(created.Inits == 1 && created.Manager == manager);
             Assert.Same(created, pool[2]);
+            var far = pool[5];
+            Assert.Equal(6, pool.Count);
+            Assert.Same(far, pool[5]);
+            Assert.NotSame(far, pool[3]);
         }
 
         [Fact]
