@@ -22,8 +22,6 @@ namespace Cysharp.Threading.Tasks
 
         public static UniTask CompletedTask => default;
 
-        public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(value);
-
         internal Task AsTask() => _task ?? Task.CompletedTask;
 
         public Awaiter GetAwaiter() => new Awaiter(AsTask());
@@ -54,21 +52,12 @@ namespace Cysharp.Threading.Tasks
     public readonly struct UniTask<T>
     {
         private readonly Task<T> _task;
-        private readonly T _result;
-
-        internal UniTask(T result)
-        {
-            _task = null;
-            _result = result;
-        }
-
         internal UniTask(Task<T> task)
         {
             _task = task;
-            _result = default;
         }
 
-        internal Task<T> AsTask() => _task ?? Task.FromResult(_result);
+        internal Task<T> AsTask() => _task ?? Task.FromResult(default(T));
 
         public Awaiter GetAwaiter() => new Awaiter(AsTask());
 

@@ -1,12 +1,10 @@
 // Stand-in for UniTask (Cysharp.Threading.Tasks): UniTaskCompletionSource<T>, a UniTask<T> completed by hand.
-using System;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace Cysharp.Threading.Tasks
 {
     /// <summary>
-    /// The first TrySet* call wins and returns true; later calls return false.
+    /// The first TrySetResult call wins and returns true; later calls return false.
     /// </summary>
     public class UniTaskCompletionSource<T>
     {
@@ -15,10 +13,5 @@ namespace Cysharp.Threading.Tasks
         public UniTask<T> Task => new UniTask<T>(_source.Task);
 
         public bool TrySetResult(T result) => _source.TrySetResult(result);
-
-        public bool TrySetCanceled(CancellationToken cancellationToken = default) =>
-            _source.TrySetCanceled(cancellationToken);
-
-        public bool TrySetException(Exception exception) => _source.TrySetException(exception);
     }
 }

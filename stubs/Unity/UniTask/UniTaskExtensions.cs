@@ -14,43 +14,10 @@ namespace Cysharp.Threading.Tasks
         /// </summary>
         public static void Forget(this UniTask task) => Observe(task.AsTask());
 
-        public static void Forget<T>(this UniTask<T> task) => Observe(task.AsTask());
-
         /// <summary>
         /// The returned task ends like the given one, or with an OperationCanceledException as soon
         /// as the token is cancelled, whichever comes first. The given task keeps running.
         /// </summary>
-        public static UniTask AttachExternalCancellation(this UniTask task, CancellationToken cancellationToken)
-        {
-            var source = task.AsTask();
-            if (!cancellationToken.CanBeCanceled || source.IsCompleted)
-                return task;
-            if (cancellationToken.IsCancellationRequested)
-                return new UniTask(Task.FromCanceled(cancellationToken));
-
-            var completion = new TaskCompletionSource();
-            var registration = cancellationToken.Register(() => completion.TrySetCanceled(cancellationToken));
-            WhenDone(source, () =>
-            {
-                registration.Dispose();
-                try
-                {
-                    source.GetAwaiter().GetResult();
-                    completion.TrySetResult();
-                }
-                catch (OperationCanceledException e)
-                {
-                    completion.TrySetCanceled(e.CancellationToken);
-                }
-                catch (Exception e)
-                {
-                    completion.TrySetException(e);
-                }
-            });
-            return new UniTask(completion.Task);
-        }
-
-        /// <inheritdoc cref="AttachExternalCancellation(UniTask, CancellationToken)"/>
         public static UniTask<T> AttachExternalCancellation<T>(this UniTask<T> task, CancellationToken cancellationToken)
         {
             var source = task.AsTask();
