@@ -253,7 +253,10 @@ namespace Delirium.Tests
         public void Article_LineCosts_LetterDCompletes()
         {
             Begin();
+            To(5);
+            Assert.DoesNotContain("button \"D\"", Screen);
             LetterShown();
+            Assert.Contains("button \"D\"", Screen);
             Costs(5, "click Свет фар. Резкий поворот. Удар.", "Это не буква");
             Run("click D");
             Completed(5, "_  _  _  _  _  D");
@@ -280,9 +283,9 @@ namespace Delirium.Tests
         public void Password_ByEnter_WrongCosts_RightWins()
         {
             Begin();
-            Run("click Введите код", "type icu");
+            Run("click Введите код", "type icudix");
             Costs(10, "key enter", "Неверный код");
-            Run("click icu", "type did", "key enter");
+            Run("click icudix", "key backspace", "type d", "key enter");
             Assert.Contains("text \"Свет вернулся.\"", Screen);
             Assert.Empty(_p.Errors);
         }

@@ -57,7 +57,7 @@ namespace TMPro
         {
             if (!IsActive() || !IsInteractable()) return;
             if (EventSystem.current && EventSystem.current.currentSelectedGameObject != gameObject) EventSystem.current.SetSelectedGameObject(gameObject);
-            isFocused = true;
+            isFocused = true; caretPosition = m_Text.Length;
         }
 
         public void DeactivateInputField(bool clearSelection = false)
@@ -84,6 +84,15 @@ namespace TMPro
             if (!isFocused || !IsInteractable() || (m_CharacterLimit > 0 && m_Text.Length >= m_CharacterLimit)) return;
             SetText(m_Text + c, true);
             caretPosition = m_Text.Length;
+        }
+
+        /// <summary>Deletes the character before the caret.</summary>
+        void ITextReceiver.Backspace()
+        {
+            if (!isFocused || !IsInteractable() || caretPosition == 0) return;
+            var at = caretPosition - 1;
+            SetText(m_Text.Remove(at, 1), true);
+            caretPosition = at;
         }
 
         /// <summary>A single-line field submits and ends the edit on Enter.</summary>

@@ -30,6 +30,7 @@ namespace UnityEngine.UI
     {
         bool Focused { get; }
         void Type(char c);
+        void Backspace();
         void Enter();
     }
 
@@ -150,6 +151,15 @@ namespace UnityEngine.UI
             if (m_CharacterLimit > 0 && m_Text.Length >= m_CharacterLimit) return;
             SetText(m_Text + c, true);
             caretPosition = m_Text.Length;
+        }
+
+        /// <summary>Deletes the character before the caret.</summary>
+        void ITextReceiver.Backspace()
+        {
+            if (!isFocused || !IsInteractable() || caretPosition == 0) return;
+            var at = caretPosition - 1;
+            SetText(m_Text.Remove(at, 1), true);
+            caretPosition = at;
         }
 
         void ITextReceiver.Enter()

@@ -98,6 +98,7 @@ namespace UnityStub
         {
             Keyboard.current.SetKeyState(key, true);
             if (key == "enter") Receiver()?.Enter();
+            if (key == "backspace") Receiver()?.Backspace();
             if (seconds > 0) Wait(seconds); else Frame();
             Keyboard.current.SetKeyState(key, false);
         }
@@ -163,12 +164,14 @@ namespace UnityStub
             return a;
         }
 
-        private static bool Visible(Graphic g)
+        private static bool Visible(Graphic g) => g.isActiveAndEnabled && Alpha(g) > 0 && g.transform is RectTransform rt && Shown(rt);
+
+        /// <summary>Whether some of the rect lies on screen and inside the RectMask2D clips above it.</summary>
+        private static bool Shown(RectTransform rt)
         {
-            if (!g.isActiveAndEnabled || Alpha(g) <= 0 || g.transform is not RectTransform rt) return false;
             var r = rt.WorldRect();
             var view = new Rect(0, 0, Screen.width, Screen.height);
-            for (var t = g.transform.parent; t != null; t = t.parent)
+            for (var t = rt.parent; t != null; t = t.parent)
                 if (t.GetComponent<RectMask2D>() is RectMask2D m && m.isActiveAndEnabled) view = Intersect(view, ((RectTransform)t).WorldRect());
             var cut = Intersect(view, r);
             return cut.width > 0 && cut.height > 0;
@@ -196,7 +199,7 @@ namespace UnityStub
             var output = new StringBuilder();
             foreach (var g in DrawOrder())
             {
-                if (PartOfControl(g)) continue;
+                if (PartOfControl(g) || (g.GetComponent<Button>() != null && g.transform is RectTransform box && !Shown(box))) continue;
                 var graphic = g.GetComponent<Graphic>();
                 if (g.GetComponent<Button>() is Button b)
                     output.AppendLine(FormattableString.Invariant($"button {Quote(g.GetComponentsInChildren<Text>().FirstOrDefault()?.text ?? g.name)} {Box(g)}{(b.interactable ? "" : " disabled")}"));
