@@ -72,12 +72,13 @@ namespace Delirium.Tests
         public void Game_CreatesPlayer_FillingAMissingPlayerSection()
         {
             var data = new GameData();
-            var game = new Delirium.Models.Game(data, null);
+            var game = new Delirium.Models.Game(data, Refs("{\"player\":{\"health\":12}}"));
             Assert.NotNull(game.Player);
             Assert.NotNull(data.Player);
+            Assert.Equal(12, game.Player.EntityModel.Health.CurrentHealth);
             var kept = new PlayerData();
             data = new GameData { Player = kept };
-            new Delirium.Models.Game(data, null);
+            new Delirium.Models.Game(data, Refs("{\"player\":{\"health\":1}}"));
             Assert.Same(kept, data.Player);
         }
 

@@ -158,7 +158,7 @@ namespace Delirium.Tests
         }
 
         [Fact]
-        public void BounceAppearance_EndsAtTheLastAppearScale_AndHideDeactivates()
+        public void BounceAppearance_PlaysTheScalesInTurn_AndHideDeactivatesAtTheEnd()
         {
             var player = EngineStage.Player();
             var go = new GameObject("Bounce", typeof(RectTransform));
@@ -171,12 +171,27 @@ namespace Delirium.Tests
             go.SetActive(false);
             bounce.Show();
             Assert.True(go.activeSelf);
-            player.Wait(.6f);
+            player.Wait(.25f);
+            Assert.Equal(2f, root.localScale.x, 3);
+            player.Wait(.35f);
             Assert.Equal(new Vector3(3, 3, 3), root.localScale);
             bounce.Hide();
+            player.Wait(.25f);
+            Assert.True(go.activeSelf);
+            Assert.Equal(2f, root.localScale.x, 3);
+            player.Wait(.35f);
             Assert.False(go.activeSelf);
-            player.Wait(.6f);
             Assert.Equal(Vector3.zero, root.localScale);
+
+            // A Show during the disappearing stops the pending deactivation.
+            bounce.Show();
+            player.Wait(.6f);
+            bounce.Hide();
+            player.Frame();
+            bounce.Show();
+            player.Wait(.6f);
+            Assert.True(go.activeSelf);
+            Assert.Equal(new Vector3(3, 3, 3), root.localScale);
 
             EngineStage.Set(bounce, "_appearValues", new Vector3[0]);
             Assert.Throws<IndexOutOfRangeException>(() => bounce.Show());

@@ -86,7 +86,7 @@ namespace Delirium.Tests
         {
             var model = ((TvTypingChannel)_v.Channels[2]).Model;
             Run("wait 0.1");
-            for (var i = 0; i < 6; i++)
+            while (!model.IsFinished)
             {
                 Assert.Contains($"text \"{model.CurrentWord.Text}\"", Screen);
                 Run("type " + model.CurrentWord.Text);
@@ -185,7 +185,8 @@ namespace Delirium.Tests
             To(2);
             Assert.Contains("text \"ссора\"", Screen);
             Costs(10, "wait 4.1", "Слово не успело прозвучать");
-            Assert.Contains("text \"1 / 6", Screen);
+            Assert.Contains("text \"мука\"", Screen);
+            Assert.Contains("text \"2 / 6", Screen);
             Typing();
             Completed(2, "_  _  U  _  _  _");
             Assert.Empty(_p.Errors);

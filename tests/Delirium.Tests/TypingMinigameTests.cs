@@ -56,7 +56,7 @@ namespace Delirium.Tests
         }
 
         [Fact]
-        public void OnlyTheExactWordCounts_ATimeoutRestartsTheWordsTimer_AndEnableRestartsTheRun()
+        public void OnlyTheExactWordCounts_ATimeoutMovesOn_AndEnableRestartsTheRun()
         {
             var c = Enabled();
             c.Field.text = "ссор";
@@ -65,9 +65,9 @@ namespace Delirium.Tests
             c.Controller.Tick(3.5f);
             Assert.Equal("0.5", c.Timer.text);
             c.Controller.Tick(.5f);
-            Assert.Equal(("ссора", "4.0"), (c.Word.text, c.Timer.text));
-            c.Field.text = "ссора";
-            Assert.Equal("мука", c.Word.text);
+            Assert.Equal(("мука", "3.0"), (c.Word.text, c.Timer.text));
+            c.Field.text = "мука";
+            Assert.Equal("кровь", c.Word.text);
             c.Controller.Enable();
             Assert.Equal("ссора", c.Word.text);
         }

@@ -24,14 +24,16 @@ namespace Delirium.Tests
         [Theory]
         [InlineData(0.0)]
         [InlineData(-1234.5)]
+        [InlineData(0.1)]
+        [InlineData(1e-300)]
         public void ObfuscatedDouble_RoundTripsAndRestoresOnlyWithItsSalt(double value)
         {
             var o = new ObfuscatedDouble("speed", 2.5);
-            Assert.Equal(2.5, o.Get(), 9);
+            Assert.Equal(2.5, o.Get());
             var stored = o.Set(value);
-            Assert.Equal(value, o.Get(), 9);
-            Assert.Equal(value, new ObfuscatedDouble("speed", o.GetKey(), stored).Get(), 9);
-            Assert.NotEqual(value, new ObfuscatedDouble("other", o.GetKey(), stored).Get(), 3);
+            Assert.Equal(value, o.Get());
+            Assert.Equal(value, new ObfuscatedDouble("speed", o.GetKey(), stored).Get());
+            Assert.NotEqual(value, new ObfuscatedDouble("other", o.GetKey(), stored).Get());
         }
 
         [Theory]

@@ -28,7 +28,7 @@ namespace Delirium.Tests
         }
 
         [Fact]
-        public void Timeout_FailsOneWordPerTick_AndRestartsTheTimer()
+        public void Timeout_FailsOneWordPerTick_AndMovesOn()
         {
             var m = Started();
             var failed = new List<string>();
@@ -41,8 +41,14 @@ namespace Delirium.Tests
             m.Tick(100);
             Assert.Equal(new[] { "ссора" }, failed);
             Assert.Equal(1, started);
+            Assert.Equal(1, m.CurrentIndex);
             Assert.Equal(m.CurrentWord.TimeLimit, m.CurrentTimeLeft);
-            Assert.Equal(0, m.CurrentIndex);
+            var finished = 0;
+            m.OnFinished += () => finished++;
+            for (var i = 0; i < 5; i++) m.Tick(100);
+            Assert.Equal(6, failed.Count);
+            Assert.True(m.IsFinished);
+            Assert.Equal(1, finished);
         }
 
         [Fact]

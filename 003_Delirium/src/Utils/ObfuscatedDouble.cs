@@ -32,18 +32,18 @@ namespace Delirium.Utils
         
         public long Set(double value)
         {
-            var valueWithSalt = BitConverter.DoubleToInt64Bits(value + _salt);
+            var valueWithSalt = BitConverter.DoubleToInt64Bits(value) ^ BitConverter.DoubleToInt64Bits(_salt);
             _value = valueWithSalt ^ _key;
             return _value;
         }
         
         public double Get()
         {
-            // Undoes Set in reverse order: XOR with the key, reinterpret the bits, subtract the
-            // salt.
+            // Undoes Set in reverse order: XOR with the key, XOR with the salt's bits, reinterpret
+            // the bits.
             var valueWithSalt = _value ^ _key;
-            var value = BitConverter.Int64BitsToDouble(valueWithSalt);
-            return value - _salt;
+            var value = valueWithSalt ^ BitConverter.DoubleToInt64Bits(_salt);
+            return BitConverter.Int64BitsToDouble(value);
         }
 
         public long GetKey()

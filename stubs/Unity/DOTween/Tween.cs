@@ -31,6 +31,9 @@ namespace DG.Tweening
         /// <summary>The object the tween changes; when it is destroyed the tween is killed.</summary>
         internal abstract Object Target { get; }
 
+        /// <summary>True once the target is destroyed; the tween then ends without completing.</summary>
+        internal virtual bool TargetGone => Target == null;
+
         /// <summary>Reads the start value from the target.</summary>
         internal abstract void Begin();
 
@@ -53,7 +56,7 @@ namespace DG.Tweening
         {
             if (!Active)
                 return;
-            if ((HasLink && Link == null) || Target == null)
+            if ((HasLink && Link == null) || TargetGone)
             {
                 Active = false;
                 return;
@@ -77,7 +80,7 @@ namespace DG.Tweening
         {
             if (!Active)
                 return;
-            if (Target != null)
+            if (!TargetGone)
             {
                 if (!_started)
                 {

@@ -26,6 +26,9 @@ namespace DG.Tweening
             return tween;
         }
 
+        /// <summary>Takes a tween out of the frame loop, for a sequence that advances it itself.</summary>
+        internal static void Remove(Tween tween) => Tweens.Remove(tween);
+
         private static void Update(float deltaTime)
         {
             // Tweens started by a callback during this frame run from the next frame on.

@@ -57,7 +57,8 @@ namespace Delirium.Frames
         void IFrameAppearanceStrategy.Hide()
         {
             DoBounce(_disappearValues, _appearanceDuration);
-            gameObject.SetActive(false);
+            // The object stays active until the disappear keyframes have played.
+            _tween.OnComplete(() => gameObject.SetActive(false));
         }
 
         private void ShowImmediate()
@@ -77,13 +78,15 @@ namespace Delirium.Frames
             // s each.
             var stepDuration = duration / stepCount;
 
+            // The keyframes play one after another in a sequence, which Abort stops as a whole.
+            var sequence = DOTween.Sequence();
             for (var i = 0; i < stepCount; i++)
             {
-                _tween = _root
+                sequence.Append(_root
                         .DOScale(scales[i], stepDuration)
-                        .SetEase(_easeCurve)
-                        .SetLink(_root.gameObject);
+                        .SetEase(_easeCurve));
             }
+            _tween = sequence.SetLink(_root.gameObject);
         }
     }
 }

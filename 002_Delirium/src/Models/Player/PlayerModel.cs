@@ -20,6 +20,7 @@ namespace Delirium.Models.Player
         {
             _game = game;
             _playerData = playerData;
+            EntityModel = new EntityModel(game.References.Entities[UnitId]);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Delirium.Models.Typing
             {
                 CurrentTimeLeft = 0f;
                 OnWordFailed?.Invoke(CurrentWord);
-                BeginCurrentWord();
+                NextWord();
             }
         }
 
