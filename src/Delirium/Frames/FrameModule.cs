@@ -231,7 +231,7 @@ namespace Delirium.Frames
 
                     var instance = UnityEngine.Object.Instantiate(prefab, _rootParent);
 
-                    frame = instance.GetComponent<T>() as Frame;
+                    frame = instance.GetComponent<T>();
 
                     if (frame == null)
                     {

@@ -177,7 +177,7 @@ namespace Delirium.TV
             for (var i=0;i<Channels.Length;i++) Channels[i].SetActive(active&&i==Session.Channel&&!Session.IsComplete(i));
             // The reward string needs one character per channel index. It is set even when the
             // page is hidden.
-            _channelLabel.text=$"КАНАЛ {Session.Channel+1} / 6"; _letters.text=Session.Letters; _rewardPage.SetActive(active&&Session.IsComplete(Session.Channel)); _reward.text="ICUDID"[Session.Channel].ToString();
+            _channelLabel.text=$"КАНАЛ {Session.Channel+1} / 6"; _letters.text=Session.Letters; _rewardPage.SetActive(active&&Session.IsComplete(Session.Channel)); _reward.text=TvSession.Password[Session.Channel].ToString();
             _overlay.gameObject.SetActive(!active); _tunePanel.SetActive(Session.Phase==TvPhase.TuneAttack); _menu.gameObject.SetActive(Session.Phase==TvPhase.Credits);
             var event_ = Session.Phase==TvPhase.ClickAttack || Session.Phase==TvPhase.TuneAttack;
             // The white reset is overwritten each frame by Tick during attack, tuning and defeat.

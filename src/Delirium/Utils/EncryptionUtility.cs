@@ -9,8 +9,8 @@ namespace Delirium.Utils
     public static class EncryptionUtility
     {
         /// <summary>
-        /// Maps the salt string to a double in 0.0 to 9.9999 that is added to every value before it
-        /// is stored. The same string always gives the same salt.
+        /// Maps the salt string to a double in 0.0 to 9.9999, whose bits ObfuscatedDouble mixes into
+        /// every value before it is stored. The same string always gives the same salt.
         /// </summary>
         public static double GenerateSaltFromStringToDouble(string saltString)
         {

@@ -12,7 +12,7 @@ namespace Delirium.Controllers.UI.Frames
         /// <summary>
         /// Ordered against other frames by this value. TransitionFrame uses 9000.
         /// </summary>
-        protected override int Priority => 1100;
+        protected override int Priority => FramePriority.Death;
 
         protected override void Initialized()
         {

@@ -10,6 +10,6 @@ namespace Delirium.Controllers.UI.Frames
     /// </summary>
     public class TransitionFrame : Frame
     {
-        protected override int Priority => 9000;
+        protected override int Priority => FramePriority.Loading;
     }
 }

@@ -58,9 +58,8 @@ namespace Delirium.Core.Battle.Minesweeper
             if (_boardRoot == null)
                 _boardRoot = transform;
 
-            // Size is fixed at 5 here and in RefreshAll, RevealAllMines and FlagAllMines, so the
-            // model's Cells must be at least 5×5.
-            int size = 5;
+            // The model's fixed Size is used here and in RefreshAll, RevealAllMines and FlagAllMines.
+            int size = MinesweeperModel.Size;
             _views = new MinesweeperCellView[size, size];
 
             // Centres the grid on the root. With size 5 and cell size 1, offset is 2, so positions
@@ -164,7 +163,7 @@ namespace Delirium.Core.Battle.Minesweeper
             if (_views == null || _model == null)
                 return;
 
-            int size = 5;
+            int size = MinesweeperModel.Size;
             for (int x = 0; x < size; x++)
             {
                 for (int y = 0; y < size; y++)
@@ -192,7 +191,7 @@ namespace Delirium.Core.Battle.Minesweeper
 
         private void RevealAllMines()
         {
-            int size = 5;
+            int size = MinesweeperModel.Size;
             for (int x = 0; x < size; x++)
             {
                 for (int y = 0; y < size; y++)
@@ -211,7 +210,7 @@ namespace Delirium.Core.Battle.Minesweeper
 
         private void FlagAllMines()
         {
-            int size = 5;
+            int size = MinesweeperModel.Size;
             for (int x = 0; x < size; x++)
             {
                 for (int y = 0; y < size; y++)
